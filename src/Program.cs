@@ -24,7 +24,7 @@ namespace PrintingBinary
                 .WithNotParsed(InvalidParameters);
         }
 
-        private static void InvalidParameters(IEnumerable<Error> obj)
+        private static void InvalidParameters(IEnumerable<Error> errors)
         {
             // Exit code -1 means the arguments could not be parsed.
             Environment.Exit(-1);
